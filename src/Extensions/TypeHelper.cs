@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+namespace Torrerix.Core.Extensions {
+  public class TypeHelper {
+    public static Type GetType(string aClassName, bool aThrowIfNotFound=false, bool aIgnoreCase=true) {
+      foreach (var item in AppDomain.CurrentDomain.GetAssemblies()) {
+        var q = item.GetType(aClassName, false, aIgnoreCase);
+        if (q != null) return q;
+      }
+      if (aThrowIfNotFound) throw new Exception(aClassName + " not found.");
+      return null;
+    }
+    public static Type GetType(List<string> DefaultNameSpaces, string aClassName, bool aThrowIfNotFound = false, bool aIgnoreCase = true) {
+      Type q=null;
+      foreach (var item in DefaultNameSpaces) {
+        q=GetType(item + "." + aClassName, false);
+        if (q != null) return q;
+      }
+      if (aThrowIfNotFound) throw new Exception(aClassName + " not found.");
+      return null;
+    }
+  }
+}
