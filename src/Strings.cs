@@ -15,7 +15,7 @@ namespace Torrerix.Core
 	
 		public static string LoadFromFile(string aPathname)
 		{
-			return "";
+			return System.IO.File.ReadAllText(aPathname);
 		}
 		
 
