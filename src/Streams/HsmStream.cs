@@ -127,10 +127,10 @@ namespace Torrerix.Core.Streams {
 
 		public override void SetLength(long aNewSize) {
 			if ((!mIsConverted) && (aNewSize > mFlushSize)) {
-				// The position is kept across Convert, which leaves the new stream at the end of
-				// the copied data.
+				// All the data moves to the file; the position is kept across Convert, which leaves
+				// the new stream at the end of the copied data.
 				var xPos = mInnerStream.Position;
-				Convert(xPos);
+				Convert(mInnerStream.Length);
 				mInnerStream.Position = xPos;
 			}
 			mInnerStream.SetLength(aNewSize);
