@@ -53,7 +53,7 @@ namespace Torrerix.Core
             {
                 // Clearing the reader makes the parser single-use; a second Execute never reaches
                 // InternalExecute.
-                mReader.Close();
+                mReader?.Close();
                 mReader = null;
             }
         }
