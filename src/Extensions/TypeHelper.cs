@@ -14,7 +14,7 @@ namespace Torrerix.Core.Extensions {
     public static Type GetType(List<string> DefaultNameSpaces, string aClassName, bool aThrowIfNotFound = false, bool aIgnoreCase = true) {
       Type q=null;
       foreach (var item in DefaultNameSpaces) {
-        q=GetType(item + "." + aClassName, false);
+        q=GetType(item + "." + aClassName, false, aIgnoreCase);
         if (q != null) return q;
       }
       if (aThrowIfNotFound) throw new Exception(aClassName + " not found.");

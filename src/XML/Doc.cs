@@ -58,7 +58,7 @@ namespace Torrerix.Core.XML {
 			if (string.IsNullOrWhiteSpace(aDocName)) aDocName = typeof(T).Name;
 			if (!Path.HasExtension(aDocName)) aDocName = Path.ChangeExtension(aDocName, "xml");
 
-			var xFile = PathHelper.SpecialPathName(Environment.SpecialFolder.LocalApplicationData, aDocName);
+			var xFile = PathHelper.SpecialPathName(aPath, aDocName);
 			// Passed to ObjectReader, which hands them to TypeHelper.GetType to resolve element
 			// names into types.
 			var xDefNS = new List<string> { typeof(TForBaseNS).Namespace, typeof(T).Namespace };
