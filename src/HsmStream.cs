@@ -39,6 +39,12 @@ namespace Torrerix.Core
 			}
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			mInnerStream.Dispose();
+			base.Dispose(disposing);
+		}
+
 		protected static string DebugPathname(int aIdx)
 		{
 			return System.IO.Path.Combine(@"c:\temp", "HSM-" + aIdx.ToString("00") + ".txt");
