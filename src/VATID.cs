@@ -85,7 +85,7 @@ namespace Torrerix.Core
 						}
 						break;
 					case "BE":
-						if (!aVATID.StartsWith("BE") || aVATID.Length != 11)
+						if (!aVATID.StartsWith("BE") || !(aVATID.Length == 11 || aVATID.Length == 12))
 						{
 							s = "ID does not start with 'BE' or has invalid format.";
 						}
@@ -205,7 +205,7 @@ namespace Torrerix.Core
 						}
 						break;
 					case "IE":
-						if (!aVATID.StartsWith("IE") || aVATID.Length != 10)
+						if (!aVATID.StartsWith("IE") || !(aVATID.Length == 10 || aVATID.Length == 11))
 						{
 							s = "ID does not start with 'IE' or has invalid format.";
 						}
@@ -235,7 +235,7 @@ namespace Torrerix.Core
 						}
 						break;
 					case "LU":
-						if (!aVATID.StartsWith("LU") || aVATID.Length != 11)
+						if (!aVATID.StartsWith("LU") || aVATID.Length != 10)
 						{
 							s = "ID does not start with 'LU' or has invalid format.";
 						}
@@ -245,7 +245,7 @@ namespace Torrerix.Core
 						}
 						break;
 					case "LV":
-						if (!aVATID.StartsWith("LV") || aVATID.Length != 10)
+						if (!aVATID.StartsWith("LV") || aVATID.Length != 13)
 						{
 							s = "ID does not start with 'LV' or has invalid format.";
 						}
@@ -255,7 +255,7 @@ namespace Torrerix.Core
 						}
 						break;
 					case "MT":
-						if (!aVATID.StartsWith("MT") || aVATID.Length != 13)
+						if (!aVATID.StartsWith("MT") || aVATID.Length != 10)
 						{
 							s = "ID does not start with 'MT' or has invalid format.";
 						}

@@ -19,6 +19,7 @@ namespace Torrerix.Core.Tests {
       var xVat = new VATID();
       Assert.True(xVat.Validate("atu 1234-5678", "at", false));
       Assert.False(xVat.Validate("DE123", "DE", false));
+      Assert.All(new[] { "BE0123456789", "IE1234567WA", "LU12345678", "LV12345678901", "MT12345678" }, x => Assert.True(xVat.Validate(x, x[..2], false)));
       var xError = Assert.Throws<exception>(() => xVat.Validate("DE123", "DE", true));
       Assert.Equal("DE123 is invalid: ID does not start with 'DE' or has invalid format.", xError.Message);
       Assert.False(xVat.Validate("XX123", "XX", false));
