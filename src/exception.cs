@@ -36,8 +36,9 @@ namespace Torrerix.Core
 
         public void Throw(string aMsg)
         {
-            _Message = aMsg;
-            throw((exception)this.MemberwiseClone());
+            var xCopy = (exception)this.MemberwiseClone();
+            xCopy._Message = aMsg;
+            throw xCopy;
         }
 
         public void IfNot(bool aTest)
@@ -142,7 +143,7 @@ namespace Torrerix.Core
 
         public void IfNotEmpty(string aString)
         {
-            if (aString != "")
+            if ((aString != "") && (aString != null))
             {
                 Throw();
             }
@@ -150,7 +151,7 @@ namespace Torrerix.Core
 
         public void IfNotEmpty(string aString, string aMsg)
         {
-            if (aString != "")
+            if ((aString != "") && (aString != null))
             {
                 Throw(aMsg);
             }

@@ -35,7 +35,7 @@ namespace Torrerix.Core.Tests {
       var xError = Assert.Throws<exception>(() => xGuard.IfNull(null, "was null"));
       Assert.Equal("was null", xError.Message);
       Assert.NotSame(xGuard, xError);
-      Assert.Throws<exception>(() => xGuard.IfFalse(false));
+      Assert.Equal("default", Assert.Throws<exception>(() => xGuard.IfFalse(false)).Message);
     }
 
     [Fact]
