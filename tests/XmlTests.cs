@@ -36,7 +36,7 @@ namespace Torrerix.Core.Tests {
       var xShelf = new Shelf();
       xShelf.Books.Add(new Book {
         Text = "a < b", Title = "Short", Blurb = "A blurb longer than twenty & more", Pages = 42, Lent = true,
-        Tags = new List<string> { "x", "<y>" }, By = new Book.Author { Name = "Ann" }
+        Tags = new List<string> { "x", "<y>", null, "" }, By = new Book.Author { Name = "Ann" }
       });
       xShelf.Books.Add(new Book { Title = "Other" });
       xShelf.Save(xPath);
@@ -49,7 +49,8 @@ namespace Torrerix.Core.Tests {
       Assert.NotEqual(Guid.Empty, xBack.GUID);
       var xBook = xBack.Books[0];
       Assert.Equal(("a < b", "Short", "A blurb longer than twenty & more", 42, true), (xBook.Text, xBook.Title, xBook.Blurb, xBook.Pages, xBook.Lent));
-      Assert.Equal(new List<string> { "x", "<y>" }, xBook.Tags);
+      Assert.Equal(new List<string> { "x", "<y>", null, "" }, xBook.Tags);
+      Assert.Equal('<', xBook.ToXmlString()[0]);
       Assert.Equal("Ann", xBook.By.Name);
       Assert.Same(xBook, xBook.By.Parent);
       Assert.Equal("Other", xBack.Books[1].Title);

@@ -37,7 +37,8 @@ namespace Torrerix.Core.XML {
 		public string ToXmlString() {
 			using (var xMemStream = new MemoryStream()) {
 				Save(xMemStream);
-				return Encoding.Default.GetString(xMemStream.GetBuffer(), 0, (int)xMemStream.Length);
+				xMemStream.Position = 0;
+				return new StreamReader(xMemStream).ReadToEnd();
 			}
 		}
 	}

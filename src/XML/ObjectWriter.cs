@@ -20,14 +20,16 @@ namespace Torrerix.Core.XML {
 
 		protected void WriteList<T>(List<T> aItems) {
 			foreach (var xItem in aItems) {
-				WriteObject(xItem);
+				// A null entry is written as an empty String element, which ObjectReader reads back as null.
+				if (xItem == null) Writer.WriteElementString("String", null);
+				else WriteObject(xItem);
 			}
 		}
 
 		public void WriteString(string aValue) {
 			// Text that holds markup characters goes into a CDATA section instead of being
-			// escaped.
-			if (aValue.IndexOfAny("<>&".ToCharArray()) > -1)
+			// escaped; so does empty or blank text, which ObjectReader would otherwise not find.
+			if (aValue.IndexOfAny("<>&".ToCharArray()) > -1 || string.IsNullOrWhiteSpace(aValue))
 				Writer.WriteCData(aValue);
 			else
 				Writer.WriteString(aValue);
