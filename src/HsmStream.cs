@@ -73,14 +73,14 @@ namespace Torrerix.Core
 
 			if (mDebugMode)
 			{
-				lock (this)
+				lock (typeof(HsmStream))
 				{
 					mPathname = DebugPathname(mDebugIdx);
 					mDebugIdx++;
-				}
 
-				if (mDebugIdx == 100)
-					throw new Exception("Debug file limit reached.");
+					if (mDebugIdx == 100)
+						throw new Exception("Debug file limit reached.");
+				}
 
 
 				newInnerStream = System.IO.File.Open(mPathname, System.IO.FileMode.CreateNew);

@@ -87,12 +87,11 @@ namespace Torrerix.Core.Streams {
 			Stream xNewStream;
 
 			if (mDebugMode) {
-				lock (this) {
+				lock (typeof(HsmStream)) {
 					mPathname = DebugPathname(mDebugIdx);
 					mDebugIdx = mDebugIdx + 1;
+					if (mDebugIdx == 100) throw new Exception("Debug file limit reached.");
 				}
-
-				if (mDebugIdx == 100) throw new Exception("Debug file limit reached.");
 				xNewStream = File.Open(mPathname, FileMode.CreateNew);
 			}
 			else {
