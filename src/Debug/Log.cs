@@ -14,8 +14,7 @@ namespace Torrerix.Core.Debug {
       if (aClear) Clear();
     }
     public static void Clear() {
-      if (!string.IsNullOrWhiteSpace(Log.PathName)
-        && File.Exists(Log.PathName)) {
+      if (!string.IsNullOrWhiteSpace(Log.PathName)) {
         File.Delete(Log.PathName);
         File.AppendAllText(Log.PathName, "Log started " + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToShortTimeString()+"\r\n");
       }
