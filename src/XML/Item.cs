@@ -2,7 +2,6 @@
  * Serialises any Item to indented XML through ObjectWriter, either into a stream or into a string.
  */
 using System.IO;
-using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
