@@ -121,9 +121,9 @@ namespace Torrerix.Core
 		{
 			if (!mIsConverted && aNewSize > mFlushSize)
 			{
-				var lThext = mInnerStream.Position;
+				var xPos = mInnerStream.Position;
 				Convert(mInnerStream.Length);
-				mInnerStream.Position = lThext;
+				mInnerStream.Position = xPos;
 			}
 
 			mInnerStream.SetLength(aNewSize);
