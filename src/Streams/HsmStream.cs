@@ -65,7 +65,7 @@ namespace Torrerix.Core.Streams {
 			mDebugIdx = 1;
 			mDebugMode = true;
 
-			for (int i = 1; i <= 99; i = i + 1) {
+			for (int i = 1; i <= 99; i++) {
 				// Clears earlier debug files because Convert opens them with CreateNew, which
 				// fails if the file already exists.
 				File.Delete(DebugPathname(i));
@@ -89,15 +89,15 @@ namespace Torrerix.Core.Streams {
 			if (mDebugMode) {
 				lock (typeof(HsmStream)) {
 					mPathname = DebugPathname(mDebugIdx);
-					mDebugIdx = mDebugIdx + 1;
+					mDebugIdx++;
 					if (mDebugIdx == 100) throw new Exception("Debug file limit reached.");
 				}
 				xNewStream = File.Open(mPathname, FileMode.CreateNew);
 			}
 			else {
-				var xNewStm = new TempFileStream(mTransient);
-				mPathname = xNewStm.Pathname;
-				xNewStream = xNewStm;
+				var xTempFile = new TempFileStream(mTransient);
+				mPathname = xTempFile.Pathname;
+				xNewStream = xTempFile;
 			}
 
 			mInnerStream.Position = 0;
