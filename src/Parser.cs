@@ -80,10 +80,10 @@ namespace Torrerix.Core
             return !mEOF;
         }
 
-        protected string Read(int mCount)
+        protected string Read(int aCount)
         {
             var sb = new StringBuilder();
-            for (; mCount > 0 && Read(); mCount--)
+            for (; aCount > 0 && Read(); aCount--)
             {
                 sb.Append(mChar);
             }
@@ -127,7 +127,7 @@ namespace Torrerix.Core
             while (!char.IsWhiteSpace(mCharNext) && Read()) ;
         }
 
-        protected string ReadString(char mAltTermChar = '\0')
+        protected string ReadString(char aAltTermChar = '\0')
         {
             var sb = new StringBuilder();
             SkipWhitespace();
@@ -146,7 +146,7 @@ namespace Torrerix.Core
             {
                 while (Read())
                 {
-                    if (char.IsWhiteSpace(mChar) || mChar == mAltTermChar) break;
+                    if (char.IsWhiteSpace(mChar) || mChar == aAltTermChar) break;
                     sb.Append(mChar);
                 }
             }

@@ -11,9 +11,9 @@ namespace Torrerix.Core.Extensions {
       if (aThrowIfNotFound) throw new Exception(aClassName + " not found.");
       return null;
     }
-    public static Type GetType(List<string> DefaultNameSpaces, string aClassName, bool aThrowIfNotFound = false, bool aIgnoreCase = true) {
+    public static Type GetType(List<string> aDefaultNameSpaces, string aClassName, bool aThrowIfNotFound = false, bool aIgnoreCase = true) {
       Type q=null;
-      foreach (var item in DefaultNameSpaces) {
+      foreach (var item in aDefaultNameSpaces) {
         q=GetType(item + "." + aClassName, false, aIgnoreCase);
         if (q != null) return q;
       }
