@@ -13,10 +13,8 @@ namespace Torrerix.Core
 		{
 			try
 			{
-				byte[] encData = new byte[data.Length];
-				encData = System.Text.Encoding.UTF8.GetBytes(data);
-				string str = Convert.ToBase64String(encData);
-				return str;
+				byte[] encData = System.Text.Encoding.UTF8.GetBytes(data);
+				return Convert.ToBase64String(encData);
 			} 
 			catch(Exception ex)
 			{
@@ -35,8 +33,7 @@ namespace Torrerix.Core
 				int charCount = Decoder.GetCharCount(decodedByte, 0, decodedByte.Length);
 				char[] decodedChar = new char[charCount];
 				Decoder.GetChars(decodedByte, 0, decodedByte.Length,decodedChar, 0);
-				string result = new String(decodedChar);
-				return result;
+				return new String(decodedChar);
 			}
 			catch(Exception ex)
 			{
