@@ -13,7 +13,7 @@ namespace Torrerix.Core
 			USFormat.CurrencyDecimalSeparator = ".";
 			USFormat.NumberDecimalSeparator = ".";
 			USFormat.PercentDecimalSeparator = ".";
-			USFormat.CurrencyGroupSeparator = ("\x0024");
+			USFormat.CurrencyGroupSeparator = "\x0024";
 		}
 	
 		public static string FormatDateParam(DateTime aDate)
@@ -29,7 +29,7 @@ namespace Torrerix.Core
 
         public static decimal ParseUSD(string aValue)
         {
-            return Decimal.Parse(aValue.Replace(("\x20AC"), "."), USFormat);
+            return Decimal.Parse(aValue.Replace("\x20AC", "."), USFormat);
         }
 
 	}
