@@ -1,5 +1,5 @@
 /*
- * Runs a few of the library's jobs on input that it makes and prints what came back.
+ * Runs a few of the library's helpers on input that it makes and prints what came back.
  */
 using System;
 using System.IO;
